@@ -1,0 +1,11 @@
+namespace Skyfish
+{
+	static class GlobalEnums
+	{
+		public enum GrappleMode
+		{
+			idle,
+			swinging
+		}
+	}
+}

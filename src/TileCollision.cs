@@ -1,0 +1,9 @@
+namespace Skyfish
+{
+	enum TileCollision
+	{
+		Passable,
+		Impassable,
+		Platform
+	}
+}

@@ -13,13 +13,11 @@ namespace Skyfish
 		public Level(string[] lines)
 		{
 			this.lines = lines;
+			Width = lines.Max(line => line.Length);
 		}
 
 		// Width and Height are in tiles.
-		public int Width
-		{
-			get { return lines.Max(line => line.Length); }
-		}
+		public int Width { get; private set; }
 
 		public int Height
 		{

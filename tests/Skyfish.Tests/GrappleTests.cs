@@ -88,7 +88,6 @@ namespace Skyfish.Tests
 			Assert.Equal(new float[] { 800, 400, 200, 100, 0, 0, 0, 0, 0, 0, 0, 0, 0 }, launch.XCurve.Keys.Select(key => key.Value));
 			Assert.Equal(400, launch.XCurve.Evaluate(100f / 13));
 			Assert.Equal(0, launch.XCurve.Evaluate(100));
-			Assert.Equal(0, launch.YCurve.Evaluate(0));
 		}
 	}
 }

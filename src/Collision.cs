@@ -195,9 +195,8 @@ namespace Skyfish
 
 		private static Vector2 getTileCoord(Vector2 point, Level lev)
 		{
-			// Round, not Floor, so a point maps to the nearest tile index.
-			int width = (int)Math.Round(point.X / Tile.Width);
-			int height = (int)Math.Round(point.Y / Tile.Height);
+			int width = (int)Math.Floor(point.X / Tile.Width);
+			int height = (int)Math.Floor(point.Y / Tile.Height);
 			return new Vector2(width, height);
 		}
 

@@ -34,6 +34,9 @@ namespace Skyfish.Tests
 			// The line crosses the Platform before it reaches the ceiling.
 			Assert.True(Collision.getLineCollision(new Vector2(60, 140), new Vector2(200, 0), level, out collision));
 			Assert.Equal(new Vector2(3 * 40 + 20, 2 * 32 + 32), collision);
+			// An end point in the right half of the Platform tile is still in that tile.
+			Assert.True(Collision.getLineCollision(new Vector2(150, 140), new Vector2(150, 70), level, out collision));
+			Assert.Equal(new Vector2(3 * 40 + 20, 2 * 32 + 32), collision);
 
 			Assert.False(Collision.getLineCollision(new Vector2(60, 140), new Vector2(200, 140), level, out collision));
 			Assert.Equal(Vector2.Zero, collision);

@@ -136,7 +136,7 @@ namespace Skyfish
 				acceleration = -(GravityAcceleration / origDistance) * (float)Math.Sin(currentRadians + (float)(Math.PI / 2));
 				velocity += acceleration * 0.1f;
 				currentRadians += velocity * 0.1f;
-				curveStruct = addCurvePosition(curveStruct, i, origin, origDistance, currentRadians);
+				curveStruct = addCurvePosition(curveStruct, i + 0.1f, origin, origDistance, currentRadians);
 			}
 			return curveStruct;
 		}
@@ -145,9 +145,9 @@ namespace Skyfish
 		{
 			float magnitude = (float)Math.Sqrt(initVelocity.X * initVelocity.X + initVelocity.Y * initVelocity.Y);
 			// Law of cosines: a chord equal to the speed on a circle of radius length. Speed =
-			// length gives 0.5, about 1.047 rad. Speeds above twice the length give NaN, which
-			// becomes 0.
-			float deno = Math.Abs((length * length + length * length - magnitude * magnitude) / (2 * length * length));
+			// length gives 0.5, about 1.047 rad, and speeds toward twice the length approach pi.
+			// Speeds above twice the length give NaN, which becomes 0.
+			float deno = (length * length + length * length - magnitude * magnitude) / (2 * length * length);
 			float x = (float)Math.Acos(deno);
 			if (float.IsNaN(x))
 				x = 0;

@@ -71,6 +71,18 @@ namespace Skyfish.Tests
 			Assert.NotEqual(Vector2.Zero, force);
 			Assert.Equal(GlobalEnums.GrappleMode.idle, grapple.playerGrappleStruct.mode);
 			Assert.Equal(position + new Vector2(0, -25), grapple.playerGrappleStruct.position);
+
+			// Caught at 450 px/s, between 1.41 and 2 times the rope, he swings higher than at rest.
+			position = new Vector2(100, 256);
+			velocity = new Vector2(450, 0);
+			grapple = fire(SpriteEffects.FlipHorizontally, new Vector2(0, -1));
+			float highest = position.Y;
+			for (int i = 0; i < 60; i++)
+			{
+				grapple.DoGrapple(true, frame, ref position, ref force, ref velocity, level, SpriteEffects.FlipHorizontally);
+				highest = Math.Min(highest, position.Y);
+			}
+			Assert.True(highest < 150);
 		}
 
 		[Fact]

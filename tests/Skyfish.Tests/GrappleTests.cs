@@ -72,7 +72,7 @@ namespace Skyfish.Tests
 			Assert.Equal(GlobalEnums.GrappleMode.idle, grapple.playerGrappleStruct.mode);
 			Assert.Equal(position + new Vector2(0, -25), grapple.playerGrappleStruct.position);
 
-			// Caught at 450 px/s, between 1.41 and 2 times the rope, he swings higher than at rest.
+			// Caught at 450 px/s, between 1.41 and 2 times his 247 px from the hook, he swings up past y = 150.
 			position = new Vector2(100, 256);
 			velocity = new Vector2(450, 0);
 			grapple = fire(SpriteEffects.FlipHorizontally, new Vector2(0, -1));

@@ -25,7 +25,7 @@ namespace Skyfish
 		public bool DoGrapple(bool grapplePushed, GameTime gameTime, ref Vector2 position, ref Vector2 Force1Vector, ref Vector2 velocity, Level level, SpriteEffects flip)
 		{
 			float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
-			bool file = false;
+			bool isSwinging = false;
 			if (grapplePushed)
 			{
 				// shooting
@@ -62,7 +62,7 @@ namespace Skyfish
 
 					GrappleCollision(level, position, velocity);
 
-					file = false;
+					isSwinging = false;
 				}
 				if (playerGrappleStruct.mode == GlobalEnums.GrappleMode.swinging)
 				{
@@ -70,9 +70,9 @@ namespace Skyfish
 					// Set launching direction to the latest X/Y vectors of the swing.
 					// Vectors are primarily just for player graphics and maneuvers
 					// Additionally, convert latest vectors to pixel marker vector on the screen
-					float maxLength = playerGrappleStruct.swingCurve.XCurve.Keys[playerGrappleStruct.swingCurve.XCurve.Keys.Count - 1].Position;
-					float newVecX = playerGrappleStruct.swingCurve.XCurve.Evaluate((float)playerGrappleStruct.GrappleTimer.TotalSeconds % maxLength);
-					float newVecY = playerGrappleStruct.swingCurve.YCurve.Evaluate((float)playerGrappleStruct.GrappleTimer.TotalSeconds % maxLength);
+					float maxTime = playerGrappleStruct.swingCurve.XCurve.Keys[playerGrappleStruct.swingCurve.XCurve.Keys.Count - 1].Position;
+					float newVecX = playerGrappleStruct.swingCurve.XCurve.Evaluate((float)playerGrappleStruct.GrappleTimer.TotalSeconds % maxTime);
+					float newVecY = playerGrappleStruct.swingCurve.YCurve.Evaluate((float)playerGrappleStruct.GrappleTimer.TotalSeconds % maxTime);
 					// Recomputed every frame, so release uses the movement toward the newest
 					// point.
 					playerGrappleStruct.launchVector = setSwingVelocity(new Vector2(newVecX, newVecY), position, (float)gameTime.ElapsedGameTime.TotalSeconds);
@@ -82,7 +82,7 @@ namespace Skyfish
 					// While swinging, the curve alone sets the position.
 					position.X = newVecX;
 					position.Y = newVecY;
-					file = true;
+					isSwinging = true;
 				}
 			}
 			else
@@ -95,9 +95,9 @@ namespace Skyfish
 				// snap it back to the player, fire back into idle
 				playerGrappleStruct.position = position + new Vector2(0, -25);
 				playerGrappleStruct.FireVector = new Vector2(0, 0);
-				file = false;
+				isSwinging = false;
 			}
-			return file;
+			return isSwinging;
 		}
 
 		public void resetGrapple(Vector2 position)
@@ -147,8 +147,8 @@ namespace Skyfish
 			// Law of cosines: a chord equal to the speed on a circle of radius length. Speed =
 			// length gives 0.5, about 1.047 rad, and speeds toward twice the length approach pi.
 			// Speeds above twice the length give NaN, which becomes 0.
-			float deno = (length * length + length * length - magnitude * magnitude) / (2 * length * length);
-			float x = (float)Math.Acos(deno);
+			float cosine = (length * length + length * length - magnitude * magnitude) / (2 * length * length);
+			float x = (float)Math.Acos(cosine);
 			if (float.IsNaN(x))
 				x = 0;
 			if (initVelocity.X < 0)

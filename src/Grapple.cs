@@ -50,7 +50,7 @@ namespace Skyfish
 						}
 						else
 						{
-							playerGrappleStruct.FireVector = new Vector2(playerGrappleStruct.aimVector.X, playerGrappleStruct.aimVector.Y);
+							playerGrappleStruct.FireVector = playerGrappleStruct.aimVector;
 						}
 					}
 					// Shooting, animation increment
@@ -75,7 +75,7 @@ namespace Skyfish
 					float newVecY = playerGrappleStruct.swingCurve.YCurve.Evaluate((float)playerGrappleStruct.GrappleTimer.TotalSeconds % maxTime);
 					// Recomputed every frame, so release uses the movement toward the newest
 					// point.
-					playerGrappleStruct.launchVector = setSwingVelocity(new Vector2(newVecX, newVecY), position, (float)gameTime.ElapsedGameTime.TotalSeconds);
+					playerGrappleStruct.launchVector = setSwingVelocity(new Vector2(newVecX, newVecY), position, elapsed);
 					playerGrappleStruct.LaunchTimer = TimeSpan.FromSeconds(1);
 
 					playerGrappleStruct.launchCurve = setLaunchCurveStruct(playerGrappleStruct.launchVector);
@@ -167,14 +167,14 @@ namespace Skyfish
 		// Get the x/y location on the swing radians circumference
 		private Vector2 getCurvePosition(Vector2 origin, float length, float radians)
 		{
-			return new Vector2((float)(origin.X + (length * Math.Cos(radians))), (float)(origin.Y + ((float)(length * Math.Sin(radians))) * -1));
+			return new Vector2((float)(origin.X + (length * Math.Cos(radians))), (float)(origin.Y + (length * Math.Sin(radians)) * -1));
 		}
 
 		// Sets the launching vector for post swing velocity, 20 is a modifier to lazy build in speed
 		private Vector2 setSwingVelocity(Vector2 position1, Vector2 position2, float timeDiff)
 		{
 			// For example, 3 px in 1/60 s gives 3 × 60 × 20 = 3600.
-			return (position1 - position2) * (float)(1 / timeDiff) * 20;
+			return (position1 - position2) * (1 / timeDiff) * 20;
 		}
 
 		public static SwingCurveStruct setLaunchCurveStruct(Vector2 launchVector)

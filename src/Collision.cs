@@ -18,12 +18,11 @@ namespace Skyfish
 		/// Returns true when any tile the rectangle overlaps, or the row under it, is Impassable.
 		/// Platform tiles never count.
 		/// </summary>
-		public static bool CheckCollision(Level level, Rectangle BoundingRectangle, Vector2 Position)
+		public static bool CheckCollision(Level level, Rectangle bounds, Vector2 Position)
 		{
 			bool isColliding = false;
 
 			// Calculate tile position based on the side we are colliding with.
-			Rectangle bounds = BoundingRectangle;
 			int leftTile = (int)Math.Floor((float)bounds.Left / Tile.Width);
 			// Subtracting 1 stops an edge that sits exactly on a boundary from reaching the next
 			// tile. For a tile width w, Right = 2w gives tile 1.
@@ -195,16 +194,16 @@ namespace Skyfish
 
 		private static Vector2 getTileCoord(Vector2 point, Level lev)
 		{
-			int width = (int)Math.Floor(point.X / Tile.Width);
-			int height = (int)Math.Floor(point.Y / Tile.Height);
-			return new Vector2(width, height);
+			int x = (int)Math.Floor(point.X / Tile.Width);
+			int y = (int)Math.Floor(point.Y / Tile.Height);
+			return new Vector2(x, y);
 		}
 
 		public static Vector2 getWorldCoord(Vector2 point)
 		{
 			Vector2 pos = new Vector2(point.X * Tile.Width, point.Y * Tile.Height);
-			// The result is the tile origin shifted by a fixed (20, 32), not the origin itself.
-			return (pos + new Vector2(20, 32));
+			// The result is the bottom centre of the tile, not its origin.
+			return (pos + new Vector2(Tile.Width / 2, Tile.Height));
 		}
 	}
 }

@@ -167,7 +167,7 @@ namespace Skyfish
 		// Get the x/y location on the swing radians circumference
 		private Vector2 getCurvePosition(Vector2 origin, float length, float radians)
 		{
-			return new Vector2((float)(origin.X + (length * Math.Cos(radians))), (float)(origin.Y + (length * Math.Sin(radians)) * -1));
+			return new Vector2((float)(origin.X + (length * Math.Cos(radians))), origin.Y + (float)(length * Math.Sin(radians)) * -1);
 		}
 
 		// Sets the launching vector for post swing velocity, 20 is a modifier to lazy build in speed
